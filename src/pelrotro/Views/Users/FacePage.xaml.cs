@@ -1,13 +1,11 @@
 using pelrotro.Auth.Services;
 using CommunityToolkit.Maui.Views;
-using LORROMEXFitness.Services;
 using Mopups.Services;
 using pelrotro.Database.Models;
 using Microsoft.AppCenter.Crashes;
-using pelrotro.Database.Services;
 
 using pelrotro.Popups;
-using Plugin.Maui.Audio;
+using pelrotro.Views.Support;
 
 
 namespace pelrotro.Views.Users;
@@ -29,17 +27,47 @@ public partial class FacePage : ContentPage
     private Grid grFaceCommit;
     private Button btnSMS;
     private Grid grFaceError;
+    private ImageSource? img;
 
     public FacePage()
     {
         InitializeComponent();
     }
 
+        // --- СНИМОК С КАМЕРЫ (его передаёт AppShell) ---
+        public void SetPhoto(string path)
+        {
+            img = ImageSource.FromFile(path);
+            imUserFoto.Source = img;
+            btnSendFoto.IsVisible = true;
+            grFaceSend.IsVisible = false;
+            grFaceRequare.IsVisible = false;
+            grFaceFoto.IsVisible = true;
+        }
+
+        // --- НАЗАД С ТРЕБОВАНИЙ: камера закрыта, первый экран ---
+        private void ImageButton_Clicked(object? sender, EventArgs e)
+        {
+            if (Application.Current.MainPage is AppShell shell)
+                shell.CloseCamera();
+            grFaceNew.IsVisible = App.user?.FaceInfo == null;
+            btnLate.IsVisible = grFaceNew.IsVisible;
+            grFaceReplace.IsVisible = !grFaceNew.IsVisible;
+            grFaceRequare.IsVisible = false;
+            grFaceFoto.IsVisible = false;
+        }
+
+        // --- "НАСТРОИТЬ ПОЗЖЕ" / "ПЕРЕЙТИ В МОЙ LORROMEX" ---
+        private void btnSMS_Clicked_1(object? sender, EventArgs e)
+        {
+            ImageButton_Clicked_2(sender, e);
+        }
+
         // --- НАВИГАЦИЯ НАЗАД ---
         private void ImageButton_Clicked_2(object? sender, EventArgs e)
         {
             // Возвращаемся в UserPage
-            if (Application.Current.MainPage is CustomShell shell)
+            if (Application.Current.MainPage is AppShell shell)
                 shell.GoToUserPage();
         }
 
@@ -54,7 +82,7 @@ public partial class FacePage : ContentPage
             grFaceRequare.IsVisible = true;
 
             // 3. Открываем камеру
-            if (Application.Current.MainPage is pelrotro.CustomShell shell)
+            if (Application.Current.MainPage is pelrotro.AppShell shell)
             {
                 shell.CameraFace(); // Фронталка
                 await shell.TakePhoto(); // Фото
@@ -71,7 +99,7 @@ public partial class FacePage : ContentPage
             grFaceRequare.IsVisible = true;
 
             // 3. Открываем камеру
-            if (Application.Current.MainPage is pelrotro.CustomShell shell)
+            if (Application.Current.MainPage is pelrotro.AppShell shell)
             {
                 shell.CameraFace();
                 await shell.TakePhoto();
@@ -79,18 +107,9 @@ public partial class FacePage : ContentPage
         }
 
         // --- КНОПКА "СВЯЗАТЬСЯ С ПОДДЕРЖКОЙ" ---
-        private void Button_Clicked_1(object? sender, EventArgs e)
+        private async void Button_Clicked_1(object? sender, EventArgs e)
         {
-            // Делаем то же самое, что при первом старте: показываем требования и открываем камеру
-            grFaceNew.IsVisible = false;
-            grFaceReplace.IsVisible = false;
-            grFaceRequare.IsVisible = true;
-
-            if (Application.Current.MainPage is pelrotro.CustomShell shell)
-            {
-                shell.CameraFace();
-                shell.TakePhoto();
-            }
+            await Navigation.PushModalAsync(new SupportPage());
         }
 
         // --- КНОПКА "ОТПРАВИТЬ" (На экране превью с фото) ---
@@ -102,7 +121,7 @@ public partial class FacePage : ContentPage
                     message: "Загрузка вашего фото...",
                     onCancel: () =>
                     {
-                        if (Application.Current.MainPage is pelrotro.CustomShell shell)
+                        if (Application.Current.MainPage is pelrotro.AppShell shell)
                             shell.ClosePopup();
                         _loadingOverlay?.Dispose();
                         _loadingOverlay = null;
@@ -128,7 +147,7 @@ public partial class FacePage : ContentPage
 
             try
             {
-                if (Application.Current.MainPage is not pelrotro.CustomShell shell)
+                if (Application.Current.MainPage is not pelrotro.AppShell shell)
                     return;
 
                 // Вызываем прокси
@@ -152,9 +171,10 @@ public partial class FacePage : ContentPage
                 imUserFoto.Source = "iconok_round.png";
                 grFaceRequare.IsVisible = false;
                 aiRun.IsRunning = false;
-                grFaceCommit.IsVisible = false;
+                grFaceCommit.IsVisible = true;
                 btnSMS.IsVisible = true;
-                grFaceSend.IsVisible = true;
+                grFaceSend.IsVisible = false;
+                grFaceFoto.IsVisible = false;
             }
             catch (Exception ex)
             {
@@ -186,7 +206,7 @@ public partial class FacePage : ContentPage
                     message: "Загрузка вашего фото...",
                     onCancel: () =>
                     {
-                        if (Application.Current.MainPage is pelrotro.CustomShell shell)
+                        if (Application.Current.MainPage is pelrotro.AppShell shell)
                             shell.ClosePopup();
                         _loadingOverlay?.Dispose();
                         _loadingOverlay = null;
@@ -236,7 +256,7 @@ public partial class FacePage : ContentPage
             // 3. Прячем кнопку отправки и показываем обработку
             btnSendFoto.IsVisible = false;
             grFaceSend.IsVisible = true;
-            if (Application.Current.MainPage is pelrotro.CustomShell shell)
+            if (Application.Current.MainPage is pelrotro.AppShell shell)
 
             {
                 shell.CloseCamera();

@@ -129,7 +129,7 @@ public partial class SelectClubPage : ContentPage
             }
         }
 
-        if (b!.Background == selectedColor)
+        if (b!.Background is SolidColorBrush brush && brush.Color == selectedColor)
         {
             b.Background = colorV;
             if (fltr != null)

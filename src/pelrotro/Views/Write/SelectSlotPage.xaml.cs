@@ -1,14 +1,118 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
+using pelrotro.Helpers;
+using pelrotro.Helpers.Api;
 using pelrotro.Models;
 
 namespace pelrotro.Views.Write;
 
 public partial class SelectSlotPage : ContentPage
 {
+    readonly ApiService _api;
+    Button? _btSelect;
+
+    public SelectSlotPage()
+    {
+        InitializeComponent();
+        _api = App.Me.Services.GetService<ApiService>();
+        Appearing += SelectSlotPage_Appearing;
+    }
+
+    // Тренер и его услуга
+    public Employ Item { get; set; }
+    public Service PayService { get; set; }
+
+    // Свободное время тренера
+    public List<Slot> Items { get; set; } = new();
+
+    // Выбранный день; календарь показывает его месяц
+    public DateTime SelectDate { get; set; } = DateTime.Today;
+
+    private async void SelectSlotPage_Appearing(object sender, EventArgs e)
+    {
+        try
+        {
+            Items = await _api.GetSlots(Item.Id, PayService.Id);
+        }
+        catch (Exception ex)
+        {
+            BaseMethods.ShowToast("Ошибка при загрузке расписания: ", ex.Message);
+        }
+        FillDays();
+        adm();
+    }
+
+    // Дни месяца по неделям с понедельника; клетки вне месяца пусты
+    void FillDays()
+    {
+        var first = new DateTime(SelectDate.Year, SelectDate.Month, 1);
+        int shift = ((int)first.DayOfWeek + 6) % 7;
+        lblMonth.Text = first.ToString("MMMM yyyy", CultureInfo.GetCultureInfo("ru-RU"));
+        for (int d = 1; d <= 42; d++)
+        {
+            var b = (Button)FindByName($"b{d}");
+            var date = first.AddDays(d - 1 - shift);
+            bool inMonth = date.Month == first.Month;
+            b.Text = inMonth ? date.Day.ToString() : "";
+            b.CommandParameter = inMonth ? date : null;
+        }
+    }
+
+    // Отмечает день и показывает его свободное время
+    public void SelDate(DateTime date, Button b)
+    {
+        Dispatcher.Dispatch(() =>
+        {
+            if (_btSelect != null)
+                _btSelect.BackgroundColor = Colors.Transparent;
+            _btSelect = b;
+            b.BackgroundColor = (Color)Application.Current!.Resources["VioletGr2"];
+            SelectDate = date;
+            lvSlots.ItemsSource = Items.Where(i => i.DocDate.Value.Date == date.Date).ToList();
+        });
+    }
+
+    private void Day_Clicked(object sender, EventArgs e)
+    {
+        var b = (Button)sender;
+        if (b.CommandParameter is DateTime date)
+            SelDate(date, b);
+    }
+
+    private async void Slot_Clicked(object sender, EventArgs e)
+    {
+        var slot = (Slot)((Button)sender).CommandParameter;
+        try
+        {
+            await _api.BookSlot(new SessionGuidIdModel { Id = slot.Id, SessionGuid = Constants.SessionGuid });
+        }
+        catch (Exception ex)
+        {
+            BaseMethods.ShowToast("Не удалось записаться: ", ex.Message);
+            return;
+        }
+        var page = new WriteCommitPage();
+        page.SuccessEvent += WriteCommitPage_SuccessEvent;
+        await Navigation.PushModalAsync(page);
+    }
+
+    // Запись завершена: страницы записи закрываются
+    private async void WriteCommitPage_SuccessEvent(object sender, EventArgs e)
+    {
+        while (Navigation.ModalStack.Count > 0)
+            await Navigation.PopModalAsync();
+    }
+
+    private async void ImageButton_Clicked(object sender, EventArgs e)
+    {
+        await Navigation.PopModalAsync();
+    }
+
     void adm()
     {
         for (int d = 1; d <= 42; d++ )

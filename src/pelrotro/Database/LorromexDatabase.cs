@@ -1,0 +1,6 @@
+namespace pelrotro;
+
+// Общая база приложения: ни одна страница пока не держит в ней таблиц
+public class LorromexDatabase
+{
+}
