@@ -18,7 +18,7 @@ public abstract class AppTest : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        Server = ClubServer.Create(["--urls", "http://127.0.0.1:0"]);
+        Server = ClubServer.Create(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"]);
         await Server.StartAsync();
         Constants.MelraliaUrl = Server.Urls.First() + "/";
         Constants.SessionGuid = Guid.NewGuid().ToString();
@@ -61,7 +61,20 @@ public abstract class AppTest : IAsyncLifetime
     protected static T Named<T>(Element root, string text) where T : Element =>
         All<T>(root).Single(e => e is Button b ? b.Text == text : ((Label)(object)e).Text == text);
 
-    protected static void Tap(Element button) => ((IButtonController)button).SendClicked();
+    // a tap as the phone makes it, which waits for none of the handlers that it starts
+    protected static void Tap(Element button)
+    {
+        var context = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(null);
+        try
+        {
+            ((IButtonController)button).SendClicked();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(context);
+        }
+    }
 
     protected static T Field<T>(object page, string name) =>
         (T)page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(page)!;
