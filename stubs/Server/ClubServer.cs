@@ -31,6 +31,9 @@ public class ClubServer
         Slots = seed.Slots.Select(s => new Slot(s.Id, s.EmployId, s.ServiceId, month.AddDays(s.Day - 1) + s.Time)).ToList();
     }
 
+    // отказ с причиной простым текстом
+    static IResult Refuse(int status, string reason) => Results.Text(reason, "text/plain; charset=utf-8", statusCode: status);
+
     public static WebApplication Create(string[] args)
     {
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
@@ -52,13 +55,13 @@ public class ClubServer
         {
             var file = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "docs"), "*.html")
                 .FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name);
-            return file is null ? Results.NotFound("Документ не найден") : Results.File(file, "text/html; charset=utf-8");
+            return file is null ? Refuse(404, "Документ не найден") : Results.File(file, "text/html; charset=utf-8");
         });
 
         api.MapPost("/userDocRead", (SessionGuidIdModel read) =>
         {
             if (string.IsNullOrEmpty(read.SessionGuid) || read.Id is < 1 or > 2)
-                return Results.BadRequest("Неизвестный документ или сессия");
+                return Refuse(400, "Неизвестный документ или сессия");
             lock (gate) server.DocReads.Add(read);
             return Results.Ok();
         });
@@ -79,11 +82,11 @@ public class ClubServer
             var form = await request.ReadFormAsync();
             var photo = form.Files.GetFile("photo");
             if (photo is null || photo.Length == 0)
-                return Results.BadRequest("Фото не получено");
+                return Refuse(400, "Фото не получено");
             lock (gate)
             {
                 if (!server.Users.TryGetValue(form["sessionGuid"].ToString(), out var user))
-                    return Results.BadRequest("Сессия не найдена");
+                    return Refuse(400, "Сессия не найдена");
                 using var bytes = new MemoryStream();
                 photo.CopyTo(bytes);
                 server.Photos[user.Id] = bytes.ToArray();
@@ -106,9 +109,9 @@ public class ClubServer
             lock (gate)
             {
                 if (!server.Slots.Any(s => s.Id == booking.Id))
-                    return Results.NotFound("Такого времени нет в расписании");
+                    return Refuse(404, "Такого времени нет в расписании");
                 if (!server.Bookings.TryAdd(booking.Id, booking.SessionGuid))
-                    return Results.Conflict("Это время уже занято");
+                    return Refuse(409, "Это время уже занято");
                 return Results.Ok();
             }
         });

@@ -56,6 +56,9 @@ public abstract class AppTest : IAsyncLifetime
         return (T)Modals.Last();
     }
 
+    // shown on screen: it and all that holds it are visible
+    protected static bool Shown(Element e) => e is not VisualElement v || (v.IsVisible && (e.Parent is null || Shown(e.Parent)));
+
     protected static IEnumerable<T> All<T>(Element root) => root.GetVisualTreeDescendants().OfType<T>();
 
     protected static T Named<T>(Element root, string text) where T : Element =>

@@ -14,7 +14,9 @@ public class ClubTests : AppTest
     SelectClubPage OpenCatalogue()
     {
         Tap(Named<Button>(ShowTab("Каталог"), "Клубы на карте"));
-        return Top<SelectClubPage>();
+        var page = Top<SelectClubPage>();
+        WaitFor(() => All<ListView>(page).Single().ItemsSource is not null);
+        return page;
     }
 
     static List<Club> Shown(SelectClubPage page) =>
