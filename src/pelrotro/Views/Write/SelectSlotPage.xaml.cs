@@ -104,8 +104,9 @@ public partial class SelectSlotPage : ContentPage
     // Запись завершена: страницы записи закрываются
     private async void WriteCommitPage_SuccessEvent(object sender, EventArgs e)
     {
-        while (Navigation.ModalStack.Count > 0)
-            await Navigation.PopModalAsync();
+        var navigation = Window.Navigation;
+        while (navigation.ModalStack.Count > 0)
+            await navigation.PopModalAsync();
     }
 
     private async void ImageButton_Clicked(object sender, EventArgs e)
