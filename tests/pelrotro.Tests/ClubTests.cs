@@ -36,6 +36,7 @@ public class ClubTests : AppTest
             All<Label>(card).Select(l => l.Text));
         Tap(All<ImageButton>(card).Single());
         Assert.Same(page, Top<SelectClubPage>());
+        Assert.Equal(3, All<HorizontalStackLayout>(page).Single().Count);
         Tap(All<ImageButton>(page).Single());
         WaitFor(() => Modals.Count == 0);
     }

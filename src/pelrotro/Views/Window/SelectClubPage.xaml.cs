@@ -34,6 +34,10 @@ public partial class SelectClubPage : ContentPage
 
     private void SelectClubPage_Appearing(object? sender, EventArgs e)
     {
+        // фильтр строится один раз: страница появляется снова, когда закрыта карточка клуба
+        if (_itemsFilter.Count > 0)
+            return;
+
         BindingContext = this;
 
         Button? activeButton = null;
