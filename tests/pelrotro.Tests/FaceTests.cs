@@ -1,5 +1,6 @@
 using Mopups.Services;
 using pelrotro.Popups;
+using pelrotro.Views.Support;
 using pelrotro.Views.Users;
 
 namespace pelrotro.Tests;
@@ -118,5 +119,20 @@ public class FaceTests : AppTest
         Tap(Named<Button>(face, "Настроить позже"));
         WaitFor(() => Modals.Count == 0);
         Assert.Equal("Мой LORROMEX", Shell.CurrentItem.CurrentItem.Title);
+    }
+
+    [Fact]
+    public void WithAPhotoOnTheServerSupportOpensTheSupportPage()
+    {
+        var face = OpenFace();
+        App.user.FaceInfo = "1.jpg";
+        Tap(Named<Button>(face, "Приступить"));
+        Tap(All<ImageButton>(face).Single(Shown));
+        Assert.Contains("Ваше фото загружено", ShownLabels(face));
+
+        Tap(Named<Button>(face, "связаться с поддержкой"));
+        Tap(All<ImageButton>(Top<SupportPage>()).Single());
+        Assert.Same(face, Top<FacePage>());
+        Assert.Contains("Ваше фото загружено", ShownLabels(face));
     }
 }
