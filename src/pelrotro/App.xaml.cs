@@ -21,15 +21,15 @@ public partial class App : Application
 
     protected override Microsoft.Maui.Controls.Window CreateWindow(IActivationState? activationState) => new(new AppShell());
 
-    AppShell Shell => (AppShell)Windows[0].Page!;
+    AppShell MainShell => (AppShell)Windows[0].Page!;
 
     public void LoadWebPage(string url, bool animated)
     {
-        Shell.Navigation.PushModalAsync(new WebPage { Url = url }, animated);
+        MainShell.Navigation.PushModalAsync(new WebPage { Url = url }, animated);
     }
 
     public void SelectMyLorromex()
     {
-        Shell.SelectTap(3);
+        MainShell.SelectTap(3);
     }
 }

@@ -17,8 +17,6 @@ namespace Mopups.Services
 
         readonly List<PopupPage> _popupStack = new();
 
-        public IReadOnlyList<PopupPage> PopupStack => _popupStack;
-
         static INavigation Navigation => Application.Current!.Windows[0].Navigation;
 
         public async Task PushAsync(PopupPage page)

@@ -1,4 +1,3 @@
-using Mopups.Services;
 using pelrotro.Popups;
 using pelrotro.Views.Support;
 using pelrotro.Views.Users;
@@ -61,7 +60,7 @@ public class FaceTests : AppTest
         Assert.Equal(["Готово!", "Мы сохранили ваше фото, теперь вы можете пройти в клуб, используя Face ID"], ShownLabels(face));
         Assert.Equal(Data.Users[Constants.SessionGuid].FaceInfo, App.user.FaceInfo);
         Assert.Equal(File.ReadAllBytes(_selfie), Data.Photos[App.user.Id]);
-        Assert.Empty(MopupService.Instance.PopupStack);
+        Assert.Same(face, Modals.Last());
 
         Tap(All<Button>(face).Single(b => b.Text == "Перейти в Мой LORROMEX" && Shown(b)));
         WaitFor(() => Modals.Count == 0);
