@@ -19,8 +19,11 @@ public class ApiService
         return response;
     }
 
-    public async Task<T> Get<T>(string path) =>
-        (await (await Check(await _http.GetAsync(Url(path)))).Content.ReadFromJsonAsync<T>())!;
+    public async Task<T> Get<T>(string path)
+    {
+        var response = await Check(await _http.GetAsync(Url(path)));
+        return (await response.Content.ReadFromJsonAsync<T>())!;
+    }
 
     public async Task<HttpResponseMessage> Post(string path, HttpContent content) =>
         await Check(await _http.PostAsync(Url(path), content));
