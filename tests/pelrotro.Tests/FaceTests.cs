@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using pelrotro.Popups;
 using pelrotro.Views.Support;
 using pelrotro.Views.Users;
@@ -65,6 +67,41 @@ public class FaceTests : AppTest
         Tap(All<Button>(face).Single(b => b.Text == "Перейти в Мой LORROMEX" && Shown(b)));
         WaitFor(() => Modals.Count == 0);
         Assert.Equal("Мой LORROMEX", Shell.CurrentItem.CurrentItem.Title);
+    }
+
+    [Fact]
+    public async Task AShotTakenWhileACancelledSendStillWaitsForTheServerIsShownAndSent()
+    {
+        var face = OpenFace();
+        App.user.FaceInfo = "1.jpg";
+        Shoot(face);
+        All<CheckBox>(face).Single().IsChecked = true;
+        var server = Constants.MelraliaUrl;
+        using var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        Constants.MelraliaUrl = $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}/";
+        Tap(Named<Button>(face, "Отправить"));
+        var overlay = Top<LoadingOverlay>();
+        using var send = await silent.AcceptTcpClientAsync();
+        Tap(All<ImageButton>(overlay).Single());
+        Assert.Contains("Ваше фото загружено", ShownLabels(face));
+
+        byte[] shot = [0xFF, 0xD8, 1, 2, 3, 0xFF, 0xD9];
+        File.WriteAllBytes(_selfie, shot);
+        Tap(Named<Button>(face, "Заменить фото"));
+        Tap(All<Button>(Camera(face)).Single());
+        WaitFor(() => Modals.Last() == face);
+        Assert.Contains("вот такое фото:", ShownLabels(face));
+        Assert.Equal(shot, File.ReadAllBytes(((FileImageSource)Field<Image>(face, "imUserFoto").Source).File));
+
+        Constants.MelraliaUrl = server;
+        Tap(Named<Button>(face, "Отправить"));
+        WaitFor(() => ShownLabels(face).Contains("Готово!"));
+        Assert.Equal(shot, Data.Photos[App.user.Id]);
+
+        // the silent server drops the cancelled send, which ends on its error window in this app
+        send.Dispose();
+        Top<ErrorWindow>();
     }
 
     [Fact]

@@ -15,15 +15,16 @@ public static class FaceService
 
     public static async Task<FaceResponse> UpdateOrCreateFace(Stream stream, string path, string fileName)
     {
+        // Снимок читается сразу: файл свободен для нового снимка, пока сервер не ответил
+        var photo = new MemoryStream();
         using (stream)
+            stream.CopyTo(photo);
+        var form = new MultipartFormDataContent
         {
-            var form = new MultipartFormDataContent
-            {
-                { new StringContent(Constants.SessionGuid), "sessionGuid" },
-                { new StreamContent(stream), "photo", fileName }
-            };
-            var response = await App.Me.Services.GetRequiredService<ApiService>().Post("uploadFace", form);
-            return (await response.Content.ReadFromJsonAsync<FaceResponse>())!;
-        }
+            { new StringContent(Constants.SessionGuid), "sessionGuid" },
+            { new ByteArrayContent(photo.ToArray()), "photo", fileName }
+        };
+        var response = await App.Me.Services.GetRequiredService<ApiService>().Post("uploadFace", form);
+        return (await response.Content.ReadFromJsonAsync<FaceResponse>())!;
     }
 }
