@@ -95,7 +95,7 @@ public class ClubTests : AppTest
         Tap(Named<Button>(ShowTab("Настройки"), "Документы"));
         var docs = Top<DocListPage>();
         var rows = All<Button>(docs).ToList();
-        WaitFor(() => Field<string>(docs, "_currentClubType") == "club");
+        WaitFor(() => Field<string>(docs, "_currentClubType") == "_club");
 
         string Open(int row)
         {

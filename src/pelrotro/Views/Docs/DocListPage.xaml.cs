@@ -16,10 +16,10 @@ namespace pelrotro.Views.Docs
             try
             {
                 var clubs = await Clubs.GetList();
-                if (clubs != null && clubs.Count > 0)
+                if (clubs != null && clubs.Any(x => x.Tid == Constants.ClubId))
                 {
                     var currClub = clubs.FirstOrDefault(x => x.Tid == Constants.ClubId);
-                    _currentClubType = currClub.TypeName.ToLower();
+                    _currentClubType = "_" + currClub.TypeName.ToLower();
                 }
             }
             catch (Exception)
@@ -34,7 +34,7 @@ namespace pelrotro.Views.Docs
         }
         private void Button_Clicked_1(object sender, EventArgs e)
         {
-            Navigation.PushModalAsync(new WebPage() { Url = $"{Constants.MelraliaUrl}api/mobile/getContentFile?name=oferta_{_currentClubType}" });
+            Navigation.PushModalAsync(new WebPage() { Url = $"{Constants.MelraliaUrl}api/mobile/getContentFile?name=oferta{_currentClubType}" });
         }
         private void Button_Clicked_2(object sender, EventArgs e)
         {
@@ -42,7 +42,7 @@ namespace pelrotro.Views.Docs
         }
         private void Button_Clicked_3(object sender, EventArgs e)
         {
-            Navigation.PushModalAsync(new WebPage() { Url = $"{Constants.MelraliaUrl}api/mobile/getContentFile?name=rules_{_currentClubType}" });
+            Navigation.PushModalAsync(new WebPage() { Url = $"{Constants.MelraliaUrl}api/mobile/getContentFile?name=rules{_currentClubType}" });
         }
 
         private void Button_Clicked_4(object sender, EventArgs e)

@@ -203,7 +203,7 @@ public partial class SelectClubPage : ContentPage
 
             List<Club> clubs = await Clubs.GetList();
             string currentClubType = "";
-            if (clubs is not null && clubs.Count > 0)
+            if (clubs is not null && clubs.Any(x => x.Tid == item!.Tid))
             {
                 Club club = clubs.FirstOrDefault(x => x.Tid == item!.Tid)!;
                 currentClubType = "_" + club.TypeName.ToLower();
@@ -224,8 +224,10 @@ public partial class SelectClubPage : ContentPage
             }
             CloseEvent?.Invoke(this, new EventArgs());
         }
-        catch (Exception)
-        {}
+        catch (Exception ex)
+        {
+            BaseMethods.ShowToast("Ошибка при выборе клуба: ", ex.Message);
+        }
     }
     private async Task DocUserAsync(string idTypeDoc)
     {
