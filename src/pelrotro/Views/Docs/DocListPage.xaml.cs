@@ -16,9 +16,8 @@ namespace pelrotro.Views.Docs
             try
             {
                 var clubs = await Clubs.GetList();
-                if (clubs != null && clubs.Any(x => x.Tid == Constants.ClubId))
+                if (clubs?.FirstOrDefault(x => x.Tid == Constants.ClubId) is Club currClub)
                 {
-                    var currClub = clubs.FirstOrDefault(x => x.Tid == Constants.ClubId);
                     _currentClubType = "_" + currClub.TypeName.ToLower();
                 }
             }

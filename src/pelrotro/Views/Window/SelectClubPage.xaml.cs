@@ -203,9 +203,8 @@ public partial class SelectClubPage : ContentPage
 
             List<Club> clubs = await Clubs.GetList();
             string currentClubType = "";
-            if (clubs is not null && clubs.Any(x => x.Tid == item!.Tid))
+            if (clubs?.FirstOrDefault(x => x.Tid == item!.Tid) is Club club)
             {
-                Club club = clubs.FirstOrDefault(x => x.Tid == item!.Tid)!;
                 currentClubType = "_" + club.TypeName.ToLower();
                 if (club.IdTypeDoc == 1)
                 {
