@@ -30,7 +30,7 @@ public class BookingTests : AppTest
     static List<Button> Days(SelectSlotPage page) =>
         Enumerable.Range(1, 42).Select(d => (Button)page.FindByName($"b{d}")).ToList();
 
-    // the calendar is filled and adm() has selected SelectDate
+    // the calendar is filled and MarkDays() has selected SelectDate
     static SelectSlotPage Filled(SelectSlotPage page)
     {
         WaitFor(() => Days(page).Any(b => b.BackgroundColor == Selected));

@@ -14,7 +14,6 @@ public partial class FacePage : ContentPage
 {
     private pelrotro.Popups.LoadingOverlay? _loadingOverlay;
 
-    private FacePage myFacePagePage1;
     private Grid grFaceNew;
     private Button btnLate;
     private Grid grFaceReplace;
@@ -25,7 +24,7 @@ public partial class FacePage : ContentPage
     private Grid grFaceSend;
     private ActivityIndicator aiRun;
     private Grid grFaceCommit;
-    private Button btnSMS;
+    private Button btnMyLorromex;
     private Grid grFaceError;
     private ImageSource? img;
 
@@ -58,7 +57,7 @@ public partial class FacePage : ContentPage
         }
 
         // --- "НАСТРОИТЬ ПОЗЖЕ" / "ПЕРЕЙТИ В МОЙ LORROMEX" ---
-        private void btnSMS_Clicked_1(object? sender, EventArgs e)
+        private void btnMyLorromex_Clicked(object? sender, EventArgs e)
         {
             ImageButton_Clicked_2(sender, e);
         }
@@ -72,7 +71,7 @@ public partial class FacePage : ContentPage
         }
 
         // --- КНОПКА "ПРИСТУПИТЬ" (Первый запуск -> Создать фото) ---
-        private async void btnSMS_Clicked(object sender, EventArgs e)
+        private async void btnStart_Clicked(object sender, EventArgs e)
         {
             // 1. Прячем первый экран
             grFaceNew.IsVisible = false;
@@ -172,7 +171,7 @@ public partial class FacePage : ContentPage
                 grFaceRequare.IsVisible = false;
                 aiRun.IsRunning = false;
                 grFaceCommit.IsVisible = true;
-                btnSMS.IsVisible = true;
+                btnMyLorromex.IsVisible = true;
                 grFaceSend.IsVisible = false;
                 grFaceFoto.IsVisible = false;
             }
@@ -268,7 +267,6 @@ public partial class FacePage : ContentPage
 
         private void InitializeComponent()
         {
-            myFacePagePage1 = this;
             BackgroundColor = FindResource<Color>("DarkGray");
 
             var root = new Grid { BackgroundColor = Colors.Transparent };
@@ -289,8 +287,8 @@ public partial class FacePage : ContentPage
             newStack.Children.Add(CreateTitleLabel("Настройте Face ID", new Thickness(40, 40, 40, 0), TextAlignment.Center, LayoutOptions.Center));
             newStack.Children.Add(CreateTitleLabel("для входа в фитнес-клуб", new Thickness(40, 0, 40, 0), TextAlignment.Center, LayoutOptions.Center));
             newStack.Children.Add(CreateTextLabel("Сделайте селфи и отправьте его в нашу систему — после этого двери нашего клуба будут открываться автоматически благодаря системе распознавания лиц", 14, new Thickness(40, 20, 40, 0), TextAlignment.Center, LayoutOptions.Center));
-            newStack.Children.Add(CreateNextButton("Приступить", new Thickness(16, 30, 16, 0), btnSMS_Clicked));
-            btnLate = CreateSkipButton("Настроить позже", new Thickness(16, 20, 16, 0), btnSMS_Clicked_1);
+            newStack.Children.Add(CreateNextButton("Приступить", new Thickness(16, 30, 16, 0), btnStart_Clicked));
+            btnLate = CreateSkipButton("Настроить позже", new Thickness(16, 20, 16, 0), btnMyLorromex_Clicked);
             btnLate.IsVisible = false;
             newStack.Children.Add(btnLate);
             grFaceNew.Children.Add(newStack);
@@ -474,8 +472,8 @@ public partial class FacePage : ContentPage
             commitStack.Children.Add(CreateIcon("iconok.png", new Thickness(40, 184, 40, 0)));
             commitStack.Children.Add(CreateTitleLabel("Готово!", new Thickness(40, 20, 40, 0), TextAlignment.Center, LayoutOptions.Center));
             commitStack.Children.Add(CreateTextLabel("Мы сохранили ваше фото, теперь вы можете пройти в клуб, используя Face ID", 13, new Thickness(40, 30, 40, 0), TextAlignment.Center, LayoutOptions.Center));
-            btnSMS = CreateNextButton("Перейти в Мой LORROMEX", new Thickness(16, 30, 16, 0), btnSMS_Clicked_1);
-            commitStack.Children.Add(btnSMS);
+            btnMyLorromex = CreateNextButton("Перейти в Мой LORROMEX", new Thickness(16, 30, 16, 0), btnMyLorromex_Clicked);
+            commitStack.Children.Add(btnMyLorromex);
             grFaceCommit.Children.Add(commitStack);
             root.Children.Add(grFaceCommit);
 
@@ -490,8 +488,8 @@ public partial class FacePage : ContentPage
             errorStack.Children.Add(CreateIcon("icon_info.png", new Thickness(40, 184, 40, 0)));
             errorStack.Children.Add(CreateTitleLabel("Что-то пошло не так", new Thickness(40, 20, 40, 0), TextAlignment.Center, LayoutOptions.Center));
             errorStack.Children.Add(CreateTextLabel("Произошла ошибка. Попробуйте сделать фотографию еще раз", 11, new Thickness(40, 30, 40, 0), TextAlignment.Center, LayoutOptions.Center));
-            errorStack.Children.Add(CreateNextButton("Сделать новое фото", new Thickness(16, 30, 16, 0), btnSMS_Clicked));
-            errorStack.Children.Add(CreateSkipButton("Перейти в Мой LORROMEX", new Thickness(16, 30, 16, 0), btnSMS_Clicked_1));
+            errorStack.Children.Add(CreateNextButton("Сделать новое фото", new Thickness(16, 30, 16, 0), btnStart_Clicked));
+            errorStack.Children.Add(CreateSkipButton("Перейти в Мой LORROMEX", new Thickness(16, 30, 16, 0), btnMyLorromex_Clicked));
             grFaceError.Children.Add(errorStack);
             root.Children.Add(grFaceError);
 

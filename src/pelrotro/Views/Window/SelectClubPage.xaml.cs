@@ -105,7 +105,7 @@ public partial class SelectClubPage : ContentPage
 
         wvMap.Source = Constants.MelraliaUrl + "api/mobile/map";
 
-        lvJobs.ItemsSource = Items;
+        lvClubs.ItemsSource = Items;
     }
 
     private void B_Clicked(object? sender, EventArgs e)
@@ -158,11 +158,11 @@ public partial class SelectClubPage : ContentPage
 
         if (fltr.Value == "Все")
         {
-            lvJobs.ItemsSource = Items;
+            lvClubs.ItemsSource = Items;
         }
         else
         {
-            lvJobs.ItemsSource = Items
+            lvClubs.ItemsSource = Items
                 .Where(i => i.TypeName == fltr.Value)
                 .ToObservableCollection();
         }

@@ -44,7 +44,7 @@ public partial class SelectSlotPage : ContentPage
             BaseMethods.ShowToast("Ошибка при загрузке расписания: ", ex.Message);
         }
         FillDays();
-        adm();
+        MarkDays();
     }
 
     // Дни месяца по неделям с понедельника; клетки вне месяца пусты
@@ -114,7 +114,7 @@ public partial class SelectSlotPage : ContentPage
         await Navigation.PopModalAsync();
     }
 
-    void adm()
+    void MarkDays()
     {
         for (int d = 1; d <= 42; d++ )
         {

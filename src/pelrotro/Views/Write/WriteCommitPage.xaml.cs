@@ -13,25 +13,25 @@ public partial class WriteCommitPage : ContentPage
     public WriteCommitPage()
 	{
 		InitializeComponent();
-		this.Disappearing += PayCommitPage_Disappearing;
-		this.Appearing += PayCommitPage_Appearing;
+		this.Disappearing += WriteCommitPage_Disappearing;
+		this.Appearing += WriteCommitPage_Appearing;
 	}
 
     //Заголовок
     public string Message { get; set; }
 
-    private void PayCommitPage_Appearing(object sender, EventArgs e)
+    private void WriteCommitPage_Appearing(object sender, EventArgs e)
     {
         if (!string.IsNullOrEmpty(Message)) lblTitle.Text = Message;
     }
 
-    private void PayCommitPage_Disappearing(object sender, EventArgs e)
+    private void WriteCommitPage_Disappearing(object sender, EventArgs e)
     {
 		
     }
 
     //след успешная запись
-    private void btnSMS_Clicked(object sender, EventArgs e)
+    private void btnMyLorromex_Clicked(object sender, EventArgs e)
     {
         if (SuccessEvent is not null)
             SuccessEvent(this, new EventArgs());
