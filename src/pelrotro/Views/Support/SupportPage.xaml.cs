@@ -24,9 +24,7 @@ public partial class SupportPage : ContentPage
 
     private async void Button_Clicked(object sender, EventArgs e)
     {
-        // This link spells out its own number instead of using SupportPhone, so changing one
-        // leaves the other unchanged.
-        await Launcher.OpenAsync("https://wa.me/+70000000000");
+        await Launcher.OpenAsync($"https://wa.me/{SupportPhone}");
     }
 
     private void Button_Clicked_1(object sender, EventArgs e)
