@@ -30,6 +30,6 @@ public partial class App : Application
 
     public void SelectMyLorromex()
     {
-        MainShell.SelectTap(3);
+        MainShell.SelectTab(3);
     }
 }

@@ -21,7 +21,7 @@ public partial class AppShell : Shell
         InitializeComponent();
     }
 
-    public async void SelectTap(int i)
+    public async void SelectTab(int i)
     {
         // myTab is the personal-area tab named in AppShell.xaml.
         CurrentItem = myTab;
@@ -83,6 +83,6 @@ public partial class AppShell : Shell
     public async void GoToUserPage()
     {
         await Navigation.PopModalAsync();
-        SelectTap(3);
+        SelectTab(3);
     }
 }
